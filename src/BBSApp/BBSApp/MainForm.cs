@@ -771,7 +771,8 @@ namespace BBSApp
                 //message has successfully been received
 
                 ASCIIEncoding encoder = new ASCIIEncoding();
-                processCommand(encoder.GetString(message, 0, bytesRead));
+                // Kommandoen utføres i vinduets egen tråd
+                Invoke(new Action<string>(processCommand), encoder.GetString(message, 0, bytesRead));
 
             }
 
