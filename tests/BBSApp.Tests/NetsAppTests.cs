@@ -215,6 +215,7 @@ namespace BBSApp.Tests
             Start();
 
             Assert.Equal("1;feil i overføring", Pos("OverfBel;10000"));
+            Assert.Equal("1;feil i overføring", Pos("OverfBel;100,50;100,50"));
             TcpClient first = Send("OverfBel;10000;10000");
             // The terminal has taken the payment
             WaitFor(() => Memo.Contains("Sett inn kort"));

@@ -649,7 +649,7 @@ namespace BBSApp
             int txnresult;
             if (cmd[0].Trim() == "OverfBel")
             {
-                if (cmd.Length != 3)
+                if (cmd.Length != 3 || !int.TryParse(cmd[1], out varekjop) || !int.TryParse(cmd[2], out totalbelop))
                 {
                     AddToLogg("Feil i overførkommando", true);
                     sendToMelrefen("1", "feil i overføring");
@@ -659,9 +659,6 @@ namespace BBSApp
                 TransFraMelrefen = true;
                 SkjulVedReturn = true;
                 Presenter();
-
-                varekjop = int.Parse(cmd[1]);
-                totalbelop = int.Parse(cmd[2]);
 
                 if (totalbelop > varekjop)
                 {
