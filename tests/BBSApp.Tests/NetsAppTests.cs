@@ -155,6 +155,11 @@ namespace BBSApp.Tests
 
             Assert.Equal("BBS.BAXI stand-in 1.0", Ui(() => Find("lblBaxiVer").Text));
             Assert.Contains("Init - Open OK", Memo);
+            // A POS connection that is reset before it sends leaves the next ones answered
+            TcpClient reset = new TcpClient();
+            reset.Connect(IPAddress.Loopback, port);
+            reset.LingerState = new LingerOption(true, 0);
+            reset.Client.Close();
             string answer = Pos("OverfBel;10000;10000");
             Assert.StartsWith("0;", answer);
             Assert.Contains("100,00", answer);

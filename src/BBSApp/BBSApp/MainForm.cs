@@ -761,7 +761,8 @@ namespace BBSApp
                     AddToLogg("En socket-error har oppstått", false);
                     AddToLogg(ex.Message, false);
                     //a socket error has occured
-                    break;
+                    tcpClient.Close();
+                    continue;
                 }
 
 
