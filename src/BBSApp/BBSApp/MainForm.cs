@@ -602,12 +602,12 @@ namespace BBSApp
             if (tcpClient != null && tcpClient.Connected)
             {
                 NetworkStream clientStream = tcpClient.GetStream();
-                UTF8Encoding encodingasciia = new UTF8Encoding();
-                string sendRetning = Result;
+                UTF8Encoding encoding = new UTF8Encoding();
+                string sendStreng = Result;
 
                 if (PrinterText != "")
                 {
-                    sendRetning = sendRetning + ";" + PrinterText;
+                    sendStreng = sendStreng + ";" + PrinterText;
                 }
 
                 if (clientStream.CanWrite)
@@ -615,7 +615,7 @@ namespace BBSApp
 
                     try
                     {
-                        clientStream.Write(encodingasciia.GetBytes(sendRetning), 0, encodingasciia.GetByteCount(sendRetning));
+                        clientStream.Write(encoding.GetBytes(sendStreng), 0, encoding.GetByteCount(sendStreng));
                     }
                     catch (Exception ex)
                     {
