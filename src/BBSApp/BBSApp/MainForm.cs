@@ -754,7 +754,7 @@ namespace BBSApp
                 try
                 {
                     //blocks until a client sends a message
-                    bytesRead = clientStream.Read(message, 0, 4096);
+                    bytesRead = clientStream.Read(message, 0, message.Length);
                 }
                 catch (Exception ex)
                 {
